@@ -7,7 +7,7 @@ public class Player : MonoBehaviour
     [Header("Player Properties")]
     [Range(0.1f, 20f)] [SerializeField] private float speed = 10f;
     [SerializeField] private float padding = 0.5f;
-    [SerializeField] public float Health { get; private set; } = 200f;
+    [field: SerializeField] public float Health { get; private set; } = 200f;
 
     [Header("Player Laser")]
     [Range(0.1f, 20f)] [SerializeField] private float shotSpeed = 10f;
