@@ -31,7 +31,7 @@ public static class Scenes
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
-    static GameObject Ship(string name, int layer, bool asset, float x, float y)
+    static GameObject Body(string name, int layer, bool asset, float x, float y)
     {
         var g = new GameObject(name, asset) { layer = layer };
         g.transform.position = new Vector3(x, y);
@@ -41,7 +41,7 @@ public static class Scenes
 
     static GameObject Laser(string name, int layer, int damage)
     {
-        var g = Ship(name, layer, true, 0, 0);
+        var g = Body(name, layer, true, 0, 0);
         g.GetComponent<CircleCollider2D>().radius = 0.2f;
         g.AddComponent<Rigidbody2D>();
         Set(g.AddComponent<DamageDealer>(), "Damage", damage);
@@ -81,7 +81,7 @@ public static class Scenes
             point.transform.position = new Vector3(px, py);
             point.transform.SetParent(path.transform);
         }
-        var enemy = Ship("Enemy", EnemyLayer, true, 0, 0);
+        var enemy = Body("Enemy", EnemyLayer, true, 0, 0);
         enemy.AddComponent<EnemyPath>();
         Set(enemy.AddComponent<Enemy>(), "Explosion", new GameObject("Explosion", true), "DeathSound", Clip("enemy-death"),
             "DeathVolume", 0.7f, "BonusPerDeath", 100, "Projectile", Laser("Enemy Laser", EnemyLaserLayer, 100),
@@ -96,7 +96,7 @@ public static class Scenes
         var background = new GameObject("Background");
         background.AddComponent<Renderer>();
         background.AddComponent<BackgroundScroller>();
-        Set(Ship("Player", PlayerLayer, false, 0, -6).AddComponent<Player>(), "shoot", Laser("Player Laser", PlayerLaserLayer, 50),
+        Set(Body("Player", PlayerLayer, false, 0, -6).AddComponent<Player>(), "shoot", Laser("Player Laser", PlayerLaserLayer, 50),
             "Explosion", new GameObject("Explosion", true), "DeathSound", Clip("player-death"), "FireSound", Clip("player-laser"),
             "DeathVolume", 1f, "FireVolume", 0.2f);
         Set(new GameObject("Enemy Spawner").AddComponent<EnemySpawner>(), "waveConfigs", new List<WaveConfig> { Wave(-3), Wave(3) }, "looping", true);

@@ -43,10 +43,10 @@ public class JobTests
     {
         Load(1);
         Run(0.1);
-        var offset = Find<BackgroundScroller>().GetComponent<Renderer>().material;
-        var before = offset.mainTextureOffset.y;
+        var material = Find<BackgroundScroller>().GetComponent<Renderer>().material;
+        var before = material.mainTextureOffset.y;
         Run(1);
-        Assert.Equal(before - 0.5f, offset.mainTextureOffset.y, 3);
+        Assert.Equal(before - 0.5f, material.mainTextureOffset.y, 3);
     }
 
     [Fact]
@@ -65,7 +65,7 @@ public class JobTests
     [Fact]
     public void HoldingFireShootsUpEveryPeriodUntilReleaseAndLasersLastFiveSeconds()
     {
-        var player = Quiet();
+        Quiet();
         Input.Fire1 = true;
         Run(0.5);
         Assert.Equal(5, Lasers(1).Count);
