@@ -53,8 +53,8 @@ public class Enemy : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         DamageDealer damageDealer = collision.GetComponent<DamageDealer>();
-        // Only colliders carrying a DamageDealer do damage; all others are ignored.
-        if (!damageDealer) { return; }
+        // Only colliders carrying a DamageDealer damage a living enemy; all others are ignored.
+        if (!damageDealer || Health <= 0) { return; }
         ProcessHit(damageDealer);
     }
 

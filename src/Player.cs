@@ -96,7 +96,7 @@ public class Player : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         DamageDealer damageDealer = collision.GetComponent<DamageDealer>();
-        if (!damageDealer) { return; }
+        if (!damageDealer || Health <= 0) { return; }
         ProcessHit(damageDealer);
     }
 
@@ -107,8 +107,7 @@ public class Player : MonoBehaviour
         damageDealer.Hit();
         if (Health <= 0)
         {
-            // GameOver calls Die and later switches scene. Any further hit while Health is at or
-            // below 0 calls it again.
+            // GameOver calls Die and later switches scene. Hits after that are ignored.
             FindObjectOfType<Level>().GameOver();
         }
     }
