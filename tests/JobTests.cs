@@ -28,13 +28,13 @@ public class JobTests
         return Find<Player>();
     }
 
-    static GameObject Hit(Component at, int damage, int layer = 0, int frames = 1)
+    static GameObject Hit(Component at, int damage, int layer = 0, bool step = true)
     {
         var g = new GameObject("Hit") { layer = layer };
         g.transform.position = at.transform.position;
         g.AddComponent<CircleCollider2D>();
         if (damage > 0) Scenes.Set(g.AddComponent<DamageDealer>(), "Damage", damage);
-        for (; frames > 0; frames--) Engine.Frame();
+        if (step) Engine.Frame();
         return g;
     }
 
@@ -94,7 +94,7 @@ public class JobTests
     {
         var player = Quiet();
         Hit(player, 100);
-        Hit(player, 100, 0, 0);
+        Hit(player, 100, step: false);
         Hit(player, 100);
         Assert.Single(All<Transform>(), t => t.gameObject.name == "Explosion(Clone)");
         Assert.Equal("0", Shown<HealthDisplay>());
@@ -131,7 +131,7 @@ public class JobTests
         Hit(enemy, 50, Scenes.PlayerLaserLayer);
         Assert.True(enemy);
         Assert.Equal("0", Shown<Score>());
-        Hit(enemy, 50, Scenes.PlayerLaserLayer, 0);
+        Hit(enemy, 50, Scenes.PlayerLaserLayer, step: false);
         Hit(enemy, 50, Scenes.PlayerLaserLayer);
         Assert.False(enemy);
         Assert.Equal("100", Shown<Score>());
