@@ -42,7 +42,7 @@ public class Enemy : MonoBehaviour
     }
     private void Fire()
     {
-        GameObject Laser = Instantiate(Projectile, transform.position, Quaternion.identity) as GameObject;
+        GameObject Laser = Instantiate(Projectile, transform.position, Quaternion.identity);
         Laser.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -projectilefireperiod);
         AudioSource.PlayClipAtPoint(FireSound, Camera.main.transform.position, FireVolume);
         // Lasers that hit nothing are removed after 5 seconds.

@@ -84,7 +84,7 @@ public class Player : MonoBehaviour
         while (true)
         {
             // Lasers spawn one unit above the ship.
-            GameObject Laser = Instantiate(shoot, transform.position + Vector3.up, Quaternion.identity) as GameObject;
+            GameObject Laser = Instantiate(shoot, transform.position + Vector3.up, Quaternion.identity);
             Laser.GetComponent<Rigidbody2D>().velocity = new Vector2(0, shotSpeed);
             Destroy(Laser, 5f);
             AudioSource.PlayClipAtPoint(FireSound, Camera.main.transform.position, FireVolume);
