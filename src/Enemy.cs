@@ -33,7 +33,7 @@ public class Enemy : MonoBehaviour
     private void CountDownAndShot()
     {
         ShotCounter -= Time.deltaTime;
-        if ((ShotCounter <= 0f))
+        if (ShotCounter <= 0f)
         {
             Fire();
             // Rearm with a fresh random delay after every shot.
